@@ -55,7 +55,7 @@ public class Bullet : MonoBehaviour
             // cannon shells.
             DistanceIF(0.2f);
         }
-        else if (type == TurretType.ArrowTurret)       //弓箭塔类型的子弹、
+        else if (type == TurretType.JianTurret)       //弓箭塔类型的子弹、
         {
             circleAngle = Vector2.Angle(transform.position, target.transform.position);
             if (dir.x < 0)

@@ -59,13 +59,13 @@ public class Solider : MonoBehaviour
     {
         // A changed rally point is only obeyed once no enemies are in range, and it clears the
         // current block.
-        if (property.type == Species.Solder && isChange && enemyObjects.Count == 0 && !isArrivePanel)
+        if (property.type == Species.Soldier && isChange && enemyObjects.Count == 0 && !isArrivePanel)
         {
             MoveItem(itemposition);
             isIntercept = false;
             isChange = false;
         }
-        else if (property.type == Species.Solder && enemyObjects.Count == 0 && !isArrivePanel)
+        else if (property.type == Species.Soldier && enemyObjects.Count == 0 && !isArrivePanel)
         {
             MoveItem(itemposition);
         }
@@ -286,7 +286,7 @@ public class Solider : MonoBehaviour
             {
                 Invoke("DestroySummon", 0.5f);
             }
-            if(property.type == Species.Solder)
+            if(property.type == Species.Soldier)
             {
                 Invoke("DestroySolder", 1f);
             }
