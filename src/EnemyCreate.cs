@@ -38,6 +38,7 @@ public class EnemyCreate : MonoBehaviour
             time = 0;
             nowLevel++;
             GameManager.instance.nowLevel = nowLevel;
+            GameManager.instance.nowLevelText.text = nowLevel + "/" + GameManager.instance.levelNumber;
             if (nowLevel < waveAlls.Length)
             {
                 // timeRates is read only when a next wave exists, so the last wave's index is

@@ -207,8 +207,7 @@ public class SkillClickEffect : MonoBehaviour
             s.Armor = PlayerPrefs.GetInt(temp.gameObject.name + "Armor", 0);
             s.Spell = PlayerPrefs.GetInt(temp.gameObject.name + "Spell", 0);
             saveData.TypeProperty.Add(temp.gameObject.name + "Property", s);
-            // Completion keys are numbered from 1 here.
-            int i = 1;
+            int i = 0;
             foreach (var skill in temp.Skills)
             {
                 var s_skill = skill.GetComponent<Skill>();
@@ -237,7 +236,7 @@ public class SkillClickEffect : MonoBehaviour
             PlayerPrefs.SetFloat(temp.gameObject.name + "RateTime", (float)s.RateTime);
             PlayerPrefs.SetInt(temp.gameObject.name + "Armor", s.Armor);
             PlayerPrefs.SetInt(temp.gameObject.name + "Spell", s.Spell);
-            int i = 1;
+            int i = 0;
             foreach (var skill in temp.Skills)
             {
                 var s_skill = skill.GetComponent<Skill>();
@@ -262,7 +261,7 @@ public class SkillClickEffect : MonoBehaviour
             PlayerPrefs.SetFloat(temp.gameObject.name + "RateTime", 0);
             PlayerPrefs.SetInt(temp.gameObject.name + "Armor", 0);
             PlayerPrefs.SetInt(temp.gameObject.name + "Spell", 0);
-            int i = 1;
+            int i = 0;
             foreach(var skill in temp.Skills)
             {
                 var s_skill = skill.GetComponent<Skill>();

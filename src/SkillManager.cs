@@ -55,6 +55,10 @@ public class SkillManager : MonoBehaviour
                 var solider = temp.GetComponent<Solider>();
                 SkillClickEffect.instance.IncreateAttack(skill.detail.attackImport, solider);
             }
+            else if (temp.tag == "DownStone")
+            {
+                SkillClickEffect.instance.IncreateAttack(skill.detail.attackImport, temp.GetComponent<DownStone>());
+            }
         }
         IsUseSkill(index);
     }

@@ -351,6 +351,7 @@ public class Solider : MonoBehaviour
         isArrive = false;
         isDie = false;
         ResetAnimator();
+        StartCoroutine(Disapper());
     }
 
     /// <summary>

@@ -173,7 +173,7 @@ public class Turret : MonoBehaviour
     private void Attack()
     {
 
-        // Only index 0 is checked; UpdateEnemy removes null entries but not enemies flagged isDie.
+        // Only index 0 is checked; UpdateEnemy then removes null entries and enemies flagged isDie.
         if (enemyObjects[0] == null || enemyObjects[0].GetComponent<Enemy>().isDie == true)
         {
             UpdateEnemy();
@@ -189,7 +189,7 @@ public class Turret : MonoBehaviour
         List<int> obj = new List<int>();
         for (int i = 0; i < enemyObjects.Count; i++)
         {
-            if (enemyObjects[i] == null)
+            if (enemyObjects[i] == null || enemyObjects[i].GetComponent<Enemy>().isDie)
             {
                 obj.Add(i);
             }
