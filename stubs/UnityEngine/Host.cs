@@ -289,7 +289,7 @@ namespace UnityEngine
         }
 
         /// <summary>An exception is written to standard error and the game goes on, as Unity logs it.</summary>
-        public static bool Run(Action action)
+        internal static bool Run(Action action)
         {
             try
             {
