@@ -167,7 +167,8 @@ public static class Scenes
             {
                 turret.magicer = Sprite("Mage", g, 0, 0.4f);
                 turret.magicer.AddComponent<Animator>();
-                turret.magicTurret = g;
+                turret.magicTurret = Sprite("Crystal", g, 0, 0.2f);
+                turret.magicTurret.AddComponent<Animator>();
                 turret.attack = Obj("FirePoint", g, 0, 0.6f);
                 turret.property.bulletType = i == 4 ? Bullet_Type.Hmagic : Bullet_Type.Magic;
             }

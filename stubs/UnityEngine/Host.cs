@@ -347,7 +347,7 @@ namespace UnityEngine
         {
             for (var t = from.GetType(); t != null; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && Copy(f.GetValue(from), map, out var value))
+                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && Copy(f.GetValue(from), map, out var value))
                         f.SetValue(to, value);
         }
 
