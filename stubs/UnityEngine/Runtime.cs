@@ -12,7 +12,6 @@ namespace UnityEngine
         /// <summary>The host's fixed step of game time times timeScale, so a time scale of 0 freezes the game.</summary>
         public static float deltaTime => Host.Step * timeScale;
         public static float timeScale { get; set; } = 1;
-        public static float time => (float)Host.clock;
     }
 
     public static class Input
