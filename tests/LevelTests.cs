@@ -10,6 +10,7 @@ public class LevelTests : Play
     static Enemy[] Goblins() => All("Goblin(Clone)").Select(g => g.GetComponent<Enemy>()).ToArray();
     static Solider[] Summons() => Host.Objects().Where(g => g.name.StartsWith("Summon") && g.GetComponent<Solider>() != null).Select(g => g.GetComponent<Solider>()).ToArray();
     static void Near(Vector2 expected, Vector3 actual, float within = 0.15f) => Assert.InRange(Vector2.Distance(expected, actual), 0, within);
+    static int StarsShown() => Host.Objects().Count(g => g.transform.parent?.name == "Stars");
     void Start() => Do("press GameManager GameManager.ClickEnemyIcon");
 
     [Fact]
@@ -324,7 +325,7 @@ public class LevelTests : Play
         Until(() => Active("Victory"), 90);
         Do("wait 2");
         int stars = Level.nowHp >= 18 ? 3 : Level.nowHp >= 10 ? 2 : 1;
-        Assert.Equal(stars, Host.Objects().Count(g => g.transform.parent?.name == "Stars"));
+        Assert.Equal(stars, StarsShown());
         Assert.Equal(stars, PlayerPrefs.GetInt("Level1"));
         Assert.Equal(stars, PlayerPrefs.GetInt("AllStar"));
         Assert.Equal(stars, PlayerPrefs.GetInt("SkillCanUse"));
@@ -361,7 +362,7 @@ public class LevelTests : Play
         for (int i = lives; i < 20; i++) Do("press GameManager GameManager.ChangeHp");
         Level.nowLevel = Level.levelNumber;
         Do("wait 3");
-        Assert.Equal(stars, Host.Objects().Count(g => g.transform.parent?.name == "Stars"));
+        Assert.Equal(stars, StarsShown());
         Assert.Equal(System.Math.Max(stars, 2), PlayerPrefs.GetInt("Level1"));
         Assert.Equal(System.Math.Max(stars, 2), PlayerPrefs.GetInt("AllStar"));
     }

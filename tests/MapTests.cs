@@ -8,6 +8,7 @@ public class MapTests : Play
 {
     static bool Shown(string marker, string part) => GameObject.Find(marker).transform.Find(part).gameObject.activeSelf;
     static TurretData Arrow => Get<SkillManager>("JianTree").effectGameObjects[0].GetComponent<Turret>().property;
+    static DownStone Stone => Get<SkillManager>("StoneDownTree").effectGameObjects[0].GetComponent<DownStone>();
     static Role Footman => Get<SkillManager>("BinTree").effectGameObjects[0].GetComponent<Turret>().solderPrafabs.GetComponent<Solider>().property;
 
     [Fact]
@@ -92,7 +93,7 @@ public class MapTests : Play
         SaveFile(1, 20);
         ToMap();
         Do("press MapManager MapManager.ClickSkill");
-        float damage = Arrow.damage, rate = Arrow.Ratetime, hp = Footman.HP, stone = Get<SkillManager>("StoneDownTree").effectGameObjects[0].GetComponent<DownStone>().damage;
+        float damage = Arrow.damage, rate = Arrow.Ratetime, hp = Footman.HP, stone = Stone.damage;
         int cost = Arrow.nowCost, upgrade = Arrow.UpgradeCosts[0];
         Do("press JianTree SkillManager.IncreaseAttack 0", "press JianTree SkillManager.IncreaseAttack 0");
         Assert.Equal(damage + 2, Arrow.damage);
@@ -110,7 +111,7 @@ public class MapTests : Play
         Assert.Equal(2, Footman.armor);
         Assert.Equal(1, Footman.spells);
         Do("press StoneDownTree SkillManager.IncreaseAttack 0");
-        Assert.Equal(stone + 2, Get<SkillManager>("StoneDownTree").effectGameObjects[0].GetComponent<DownStone>().damage);
+        Assert.Equal(stone + 2, Stone.damage);
         Do("press MapManager MapManager.CloseUI SkillTree", "click 2 2", "press MapManager MapManager.LoadLevel", "wait 2.5");
         Build(1, "Jian");
         Assert.Equal(damage + 2, GameObject.Find("Arrow Tower 1(Clone)").GetComponent<Turret>().property.damage);

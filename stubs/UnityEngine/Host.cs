@@ -65,7 +65,7 @@ namespace UnityEngine
                 foreach (var d in Tree(c.gameObject, activeOnly)) yield return d;
         }
 
-        internal static IEnumerable<Collider2D> Colliders() => Objects().SelectMany(g => g.components.OfType<Collider2D>()).ToList();
+        internal static List<Collider2D> Colliders() => Objects().SelectMany(g => g.components.OfType<Collider2D>()).ToList();
 
         static List<MonoBehaviour> Behaviours() => Objects().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
 
@@ -180,7 +180,7 @@ namespace UnityEngine
 
         static void Triggers()
         {
-            var cols = Colliders().ToList();
+            var cols = Colliders();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < cols.Count; i++)
                 for (int j = i + 1; j < cols.Count; j++)
@@ -190,31 +190,30 @@ namespace UnityEngine
                 }
             foreach (var (a, b) in contacts.Where(p => !now.Contains(p)))
             {
-                Message(a, "OnTriggerExit2D", b);
-                Message(b, "OnTriggerExit2D", a);
+                Message(a.gameObject, "OnTriggerExit2D", b);
+                Message(b.gameObject, "OnTriggerExit2D", a);
             }
             foreach (var (a, b) in now)
             {
                 string m = contacts.Contains((a, b)) ? "OnTriggerStay2D" : "OnTriggerEnter2D";
-                Message(a, m, b);
-                Message(b, m, a);
+                Message(a.gameObject, m, b);
+                Message(b.gameObject, m, a);
             }
             contacts = now;
         }
 
-        static void Message(Collider2D self, string message, Collider2D other)
+        /// <summary>Sends a message to every behaviour of an object that is not destroyed.</summary>
+        static void Message(GameObject g, string message, params object[] args)
         {
-            foreach (var b in self.gameObject.components.OfType<MonoBehaviour>().ToList())
-                if (!b.destroyed) Send(b, message, other);
+            foreach (var b in g.components.OfType<MonoBehaviour>().ToList())
+                if (!b.destroyed) Send(b, message, args);
         }
 
         static void Hover()
         {
             var now = new HashSet<GameObject>(Colliders().Where(c => c.OverlapPoint(Input.mousePosition)).Select(c => c.gameObject));
-            foreach (var g in hovered.Where(g => !now.Contains(g) && !g.destroyed))
-                foreach (var b in g.components.OfType<MonoBehaviour>().ToList()) Send(b, "OnMouseExit");
-            foreach (var g in now.Where(g => !hovered.Contains(g)))
-                foreach (var b in g.components.OfType<MonoBehaviour>().ToList()) Send(b, "OnMouseEnter");
+            foreach (var g in hovered.Where(g => !now.Contains(g))) Message(g, "OnMouseExit");
+            foreach (var g in now.Where(g => !hovered.Contains(g))) Message(g, "OnMouseEnter");
             hovered = now;
         }
 
@@ -271,14 +270,15 @@ namespace UnityEngine
             routines.RemoveAll(r => r.done);
         }
 
+        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+
+        /// <summary>The instance method of that name, private ones and base classes' too; looked up once a type.</summary>
         internal static MethodInfo Method(Type type, string name)
         {
-            for (var t = type; t != null; t = t.BaseType)
-            {
-                var m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == name);
-                if (m != null) return m;
-            }
-            return null;
+            if (methods.TryGetValue((type, name), out var found)) return found;
+            for (var t = type; t != null && found == null; t = t.BaseType)
+                found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == name);
+            return methods[(type, name)] = found;
         }
 
         /// <summary>Sends a message to a behaviour by name, private methods too, as Unity does.</summary>
