@@ -345,7 +345,7 @@ public static class Scenes
             node.detail = d;
             node.Hint = hint;
             node.needNumber = 1 + i % 3;
-            Label("Text", Icon("Badge", node.gameObject));
+            Label("Text", Icon("Badge", node.gameObject), d.needStar.ToString());
             m.Skills[i] = node.gameObject;
         }
         return m;

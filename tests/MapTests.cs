@@ -127,7 +127,9 @@ public class MapTests : Play
         Do("press MapManager MapManager.ClickSkill");
         damage = Arrow.damage;
         hp = Footman.HP;
-        Do("press JianTree SkillManager.IncreaseAttack 0", "press BinTree SkillManager.IncreateHp 0", "press SkillClickEffect SkillClickEffect.ResetEffect");
+        Do("press JianTree SkillManager.IncreaseAttack 0", "press BinTree SkillManager.IncreateHp 0", "press MapManager MapManager.LoadStart", "wait 0.1");
+        ToMap();
+        Assert.Contains("JianTree/JianSkill0/Badge/Text: text \"1\"", Do("press MapManager MapManager.ClickSkill", "press SkillClickEffect SkillClickEffect.ResetEffect", "wait 0.02", "show"));
         Assert.Equal("6", Text("Points"));
         Assert.Equal(6, PlayerPrefs.GetInt("SkillCanUse"));
         Assert.Equal(damage, Arrow.damage);

@@ -74,7 +74,7 @@ public class MenuTests : Play
         Assert.Equal(0.2f, Level.background.volume);
         Assert.Equal(0.2f, Level.Sound.volume);
         Do("press GameManager GameManager.ClickPause", "press SoundSlider Slider.set_value 0.7", "press GameManager GameManager.ChangeSound");
-        Assert.Equal(0.7f, Level.background.volume);
+        Assert.Contains("Level1(Clone)/Main Camera: playing BattleMusic volume 0.7", Do("show"));
         Assert.Equal(0.7f, Level.Sound.volume);
         Assert.Equal(0.7f, PlayerPrefs.GetFloat("Sound"));
     }

@@ -125,7 +125,7 @@ namespace UnityEngine
     {
         [field: SerializeField] public AudioClip clip { get; set; }
         [field: SerializeField] public float volume { get; set; } = 1;
-        public bool isPlaying { get; private set; }
+        [field: SerializeField] public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
     }
 
