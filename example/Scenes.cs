@@ -19,8 +19,7 @@ public static class Scenes
         soldiers.Clear();
         bullets.Clear();
         goblin = Unit("Goblin", "Enemy", Species.Enemy, 60, 8, 1, 0);
-        var e = goblin.AddComponent<Enemy>();
-        e.property = Role(goblin, "Goblin", Species.Enemy, 60, 8, 1, 0);
+        var e = goblin.GetComponent<Enemy>();
         e.Enemytype = Enemy_Type.Goblin;
         e.money = 10;
         summons = new GameObject[3];
@@ -117,7 +116,7 @@ public static class Scenes
         return new Role { enemyName = name, type = type, HP = hp, damage = damage, speed = speed, armor = armor, rateTime = 1, icon = Art(name + "Icon"), hpSilder = bar };
     }
 
-    /// <summary>An enemy, soldier or summon: tag, layer "Role", a collider (a trigger for the units), an Animator and a hp bar.</summary>
+    /// <summary>An enemy, soldier or summon: tag, layer "Role", a collider (a trigger for the units), an Animator, a hp bar and its Enemy or Solider.</summary>
     static GameObject Unit(string name, string tag, Species type, float hp, float damage, float speed, int armor)
     {
         var g = Sprite(name, null, 0, 0);
@@ -127,7 +126,9 @@ public static class Scenes
         c.isTrigger = type != Species.Enemy;
         c.radius = type == Species.Enemy ? 0.25f : 0.5f;
         g.AddComponent<Animator>();
-        if (type != Species.Enemy) g.AddComponent<Solider>().property = Role(g, name, type, hp, damage, speed, armor);
+        var role = Role(g, name, type, hp, damage, speed, armor);
+        if (type == Species.Enemy) g.AddComponent<Enemy>().property = role;
+        else g.AddComponent<Solider>().property = role;
         return g;
     }
 

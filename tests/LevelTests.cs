@@ -8,7 +8,7 @@ using Xunit;
 public class LevelTests : Play
 {
     static Enemy[] Goblins() => All("Goblin(Clone)").Select(g => g.GetComponent<Enemy>()).ToArray();
-    static Solider[] Summons() => Host.Objects().Where(g => g.name.StartsWith("Summon") && g.GetComponent<Solider>() != null).Select(g => g.GetComponent<Solider>()).ToArray();
+    static Solider[] Summons() => Host.Objects().Where(g => g.name.StartsWith("Summon")).Select(g => g.GetComponent<Solider>()).Where(s => s != null).ToArray();
     static void Near(Vector2 expected, Vector3 actual, float within = 0.15f) => Assert.InRange(Vector2.Distance(expected, actual), 0, within);
     static int StarsShown() => Host.Objects().Count(g => g.transform.parent?.name == "Stars");
     void Start() => Do("press GameManager GameManager.ClickEnemyIcon");

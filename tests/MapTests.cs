@@ -1,5 +1,3 @@
-using System.IO;
-using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -67,7 +65,7 @@ public class MapTests : Play
         SaveFile(1, 4, 3);
         ToMap();
         Do("press MapManager MapManager.ClickSkill", "press JianTree SkillManager.IncreaseAttack 0", "press MapManager MapManager.LoadStart", "wait 0.1");
-        var save = JsonMapper.ToObject<SaveData>(File.ReadAllText(data + "/StreamingAssets/data1.json"));
+        var save = Saved(1);
         Assert.Equal(4, save.Allstar);
         Assert.Equal(3, save.SkillCanUse);
         Assert.Equal(3, save.LevelStarNumber["Level1"]);
@@ -123,10 +121,8 @@ public class MapTests : Play
     {
         SaveFile(1, 6);
         ToMap();
-        float damage = 0, hp = 0;
         Do("press MapManager MapManager.ClickSkill");
-        damage = Arrow.damage;
-        hp = Footman.HP;
+        float damage = Arrow.damage, hp = Footman.HP;
         Do("press JianTree SkillManager.IncreaseAttack 0", "press BinTree SkillManager.IncreateHp 0", "press MapManager MapManager.LoadStart", "wait 0.1");
         ToMap();
         Assert.Contains("JianTree/JianSkill0/Badge/Text: text \"1\"", Do("press MapManager MapManager.ClickSkill", "press SkillClickEffect SkillClickEffect.ResetEffect", "wait 0.02", "show"));
@@ -160,9 +156,8 @@ public class MapTests : Play
     {
         SaveFile(1, 1);
         ToMap();
-        float damage = 0;
         Do("press MapManager MapManager.ClickSkill");
-        damage = Arrow.damage;
+        float damage = Arrow.damage;
         Do("press JianTree SkillManager.IncreaseAttack 3");
         Assert.Equal(damage, Arrow.damage);
         Do("press JianTree SkillManager.IncreaseAttack 0", "press JianTree SkillManager.SubRateTime 1");
@@ -177,7 +172,7 @@ public class MapTests : Play
         SaveFile(1, 3);
         ToMap();
         Do("press MapManager MapManager.ClickSkill", "press JianTree SkillManager.IncreaseAttack 0", "press MapManager MapManager.LoadStart", "wait 0.1");
-        Assert.Equal(1, JsonMapper.ToObject<SaveData>(File.ReadAllText(data + "/StreamingAssets/data1.json")).SkillIsComplete["Jian0"]);
+        Assert.Equal(1, Saved(1).SkillIsComplete["Jian0"]);
         ToMap(2);
         Assert.Equal(0, PlayerPrefs.GetInt("Jian0"));
         Do("press MapManager MapManager.LoadStart", "wait 0.1");
@@ -200,7 +195,7 @@ public class MapTests : Play
             "press MapManager MapManager.LoadStart", "wait 0.1");
         Assert.Equal(damage, arrow.damage);
         Assert.Equal(hp, footman.HP);
-        var totals = JsonMapper.ToObject<SaveData>(File.ReadAllText(data + "/StreamingAssets/data1.json")).TypeProperty;
+        var totals = Saved(1).TypeProperty;
         Assert.Equal(-5, totals["JianTreeProperty"].Money);
         Assert.Equal(-0.05, totals["JianTreeProperty"].RateTime, 4);
         Assert.Equal(1, totals["BinTreeProperty"].Spell);

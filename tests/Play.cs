@@ -84,4 +84,7 @@ public abstract class Play : IDisposable
         }
         File.WriteAllText(data + "/StreamingAssets/data" + slot + ".json", JsonMapper.ToJson(save));
     }
+
+    /// <summary>A slot's save file as MapManager last wrote it.</summary>
+    protected SaveData Saved(int slot) => JsonMapper.ToObject<SaveData>(File.ReadAllText(data + "/StreamingAssets/data" + slot + ".json"));
 }

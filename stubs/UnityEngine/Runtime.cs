@@ -28,7 +28,7 @@ namespace UnityEngine
             get
             {
                 foreach (var g in Host.Objects())
-                    if (g.tag == "MainCamera" && g.GetComponent<Camera>() != null) return g.GetComponent<Camera>();
+                    if (g.tag == "MainCamera" && g.GetComponent<Camera>() is Camera c) return c;
                 return null;
             }
         }
