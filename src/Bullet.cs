@@ -96,9 +96,10 @@ public class Bullet : MonoBehaviour
                         if (Enemys[i] == null)
                         {
                             UpdateEnemy();
-                            // Nulls are purged and the loop restarts from the first entry, so some
-                            // enemies can take damage twice.
-                            i = 0;
+                            // Nulls are purged; the entries before i were live and stay in place, so
+                            // the loop goes on from the entry now at i.
+                            i--;
+                            continue;
                         }
                         Enemys[i].GetComponent<Enemy>().TakeDamage(damage);
                     }

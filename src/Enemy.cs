@@ -118,6 +118,7 @@ public class Enemy : MonoBehaviour
             isDie = true;
             property.hpSilder.value = 0;
             isMove = false;
+            isAttack = false;
             // The reward is passed as a negative amount.
             GameManager.instance.ChangeMoney(-money);
             animator.SetTrigger("Die");

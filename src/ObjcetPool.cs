@@ -178,8 +178,6 @@ public class ObjcetPool : MonoBehaviour
             dic_turret.Add(type, new List<GameObject>());
         }
 
-        // A reused turret is neither activated nor moved here; pos only applies to a freshly
-        // instantiated one.
         if (dic_turret[type].Count > 0)
         {
             //生成
@@ -188,6 +186,9 @@ public class ObjcetPool : MonoBehaviour
             // Remove by value searches from the front; the last element is always matched because
             // Add never stores duplicates.
             dic_turret[type].Remove(obj);
+            obj.SetActive(true);
+            obj.transform.position = pos;
+            obj.transform.rotation = Quaternion.identity;
         }
         else
         {

@@ -94,7 +94,7 @@ public class Solider : MonoBehaviour
             {
                 Move(enemyObjects[0].transform.position);
             }
-            else if (time >= property.rateTime)
+            else if (time >= property.rateTime && !isDie)
             {
                 Attack();
             }
@@ -194,7 +194,7 @@ public class Solider : MonoBehaviour
                 {
                     for (int i = 0; i < enemyObjects.Count; i++)
                     {
-                        if (enemyObjects[i] == null || enemyObjects[0].GetComponent<Enemy>().isDie)
+                        if (enemyObjects[i] == null || enemyObjects[i].GetComponent<Enemy>().isDie)
                         {
                             UpdateEnemy();
                         }

@@ -233,8 +233,23 @@ public class LevelTests : Play
         Until(() => Goblins().Any(g => !g.isMove && !g.isDie), 15);
         var blocked = Goblins().First(g => !g.isMove && !g.isDie);
         Until(() => blocked.nowHp < 60, 3);
+        // Half a second after a blow every goblin falls; a goblin strikes every second and is
+        // pooled a second after it falls, so a fallen one would strike once more in between.
+        Do("wait 0.5");
+        foreach (var goblin in Goblins()) goblin.TakeDamage(60);
+        float hp = camp.Solders.Sum(s => s.GetComponent<Solider>().nowHp);
+        Do("wait 0.9");
+        Assert.Equal(hp, camp.Solders.Sum(s => s.GetComponent<Solider>().nowHp));
         Until(() => camp.Solders.Any(s => s.GetComponent<Solider>().isDie), 60);
         Until(() => camp.Solders.All(s => s.activeSelf && !s.GetComponent<Solider>().isDie), 12);
+        // Likewise soldiers that fall half a second after a soldier's blow strike no more.
+        float wounds = Goblins().Sum(g => 60 - g.nowHp);
+        Until(() => Goblins().Sum(g => 60 - g.nowHp) > wounds, 30);
+        Do("wait 0.5");
+        var goblinHp = Goblins().Where(g => !g.isDie).ToDictionary(g => g, g => g.nowHp);
+        foreach (var soldier in camp.Solders) soldier.GetComponent<Solider>().TakeDamage(100);
+        Do("wait 0.9");
+        Assert.All(goblinHp, g => Assert.Equal(g.Value, g.Key.nowHp));
     }
 
     [Fact]
