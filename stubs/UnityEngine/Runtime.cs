@@ -142,7 +142,6 @@ namespace UnityEngine
         public void SetTrigger(string name) => Play(name);
         public void SetBool(string name, bool value) => parameters[name] = value;
         public void SetFloat(string name, float value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
 
         public void Play(string stateName)
         {
