@@ -64,8 +64,7 @@ public class BulidManager : MonoBehaviour
         // same frame it is placed or cleared.
         if(shared!=null&&isSkillClick==true)
         {
-            var mousePos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0);
-            shared.transform.position = Camera.main.ScreenToWorldPoint(mousePos);//精灵跟随鼠标
+            shared.transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);//精灵跟随鼠标
         }//球类点击跟随
         if(Input.GetMouseButtonDown(0))
         {
@@ -75,7 +74,7 @@ public class BulidManager : MonoBehaviour
             if(isSkillClick)
             {
                
-                var mousePos2 = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                var mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 RaycastHit2D hit2 = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero, float.PositiveInfinity, LayerMask.GetMask("Road"));
                 // Clicks over UI are ignored here, so pressing a panel button does not also fire
                 // the skill or pick a spot behind it.
@@ -85,17 +84,17 @@ public class BulidManager : MonoBehaviour
                     {
                         if (skillName == "summon")
                         {
-                            GameManager.instance.Summon(mousePos2);
+                            GameManager.instance.Summon(mousePos);
                         }
                         else if (skillName == "stone")
                         {
-                            GameManager.instance.DownStone(mousePos2);
+                            GameManager.instance.DownStone(mousePos);
                         }
                         else if (skillName == "item")
                         {
                             // "item" moves the gather point of the selected camp, so
                             // turrePlace.Turret must still be that camp when the road is clicked.
-                            turrePlace.Turret.GetComponent<Turret>().itemPosition = mousePos2;
+                            turrePlace.Turret.GetComponent<Turret>().itemPosition = mousePos;
                             turrePlace.Turret.GetComponent<Turret>().ItemChange();
                         }
 
@@ -358,19 +357,17 @@ public class BulidManager : MonoBehaviour
     /// </summary>
     private bool IfUpgrade(int level,TurretType type)
     {
-        bool i;
         switch(type)
         {
             case TurretType.JianTurret:
-                i = jianTurrets.Length <= level;break;
+                return jianTurrets.Length <= level;
             case TurretType.BinTurret:
-                i = binTurrets.Length <=level; break;
+                return binTurrets.Length <=level;
             case TurretType.MagicTurret:
-                i = magicTurrets.Length <= level; break;
+                return magicTurrets.Length <= level;
             // Any type not listed, PaoTurret included, is checked against paoTurrets.
             default:
-                i = paoTurrets.Length <= level;break;
+                return paoTurrets.Length <= level;
         }
-        return i;   
     }
 }

@@ -127,8 +127,7 @@ public class Enemy : MonoBehaviour
         }
         else
         {
-            float a = nowHp / property.HP;
-            property.hpSilder.value = a; 
+            property.hpSilder.value = nowHp / property.HP;
         }
     }
 

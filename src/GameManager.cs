@@ -85,8 +85,7 @@ public class GameManager : MonoBehaviour
             {
                 // The slider drains from 1 to 0 over the cooldown, e.g. 2.5 s into a 10 s summon
                 // cooldown it shows 0.75.
-                float f = 1f - nowTimeS / timeSummon;
-                summonSlider.value = f;
+                summonSlider.value = 1f - nowTimeS / timeSummon;
                 nowTimeS += Time.deltaTime;
             }
         }
@@ -99,8 +98,7 @@ public class GameManager : MonoBehaviour
             }
             else
             {
-                float f = 1f - nowTimeD / timeDownStone;
-                downstoneSlider.value = f;
+                downstoneSlider.value = 1f - nowTimeD / timeDownStone;
                 nowTimeD += Time.deltaTime;
             }
         }
@@ -167,13 +165,11 @@ public class GameManager : MonoBehaviour
                 if (k == 0)
                 {
                     k = 1;
-                    Vector3 ps = pos + new Vector3(0.3f, 0.075f, 0);
-                    ObjcetPool.instance.Get(binPrefabs[i].GetComponent<Solider>().summonType, ps);
+                    ObjcetPool.instance.Get(binPrefabs[i].GetComponent<Solider>().summonType, pos + new Vector3(0.3f, 0.075f, 0));
                 }
                 else
                 {
-                    Vector3 ps = pos + new Vector3(-0.3f, -0.075f, 0);
-                    ObjcetPool.instance.Get(binPrefabs[i].GetComponent<Solider>().summonType, ps);
+                    ObjcetPool.instance.Get(binPrefabs[i].GetComponent<Solider>().summonType, pos + new Vector3(-0.3f, -0.075f, 0));
                 }
             }
         }

@@ -240,7 +240,7 @@ public class Solider : MonoBehaviour
         Enemy temp = enemyObjects[0].GetComponent<Enemy>();
         // Rolls damage in [damage - 3, damage + 5), cut 10% per armor point; e.g. damage 10 and
         // armor 2 gives 7 to 15 times 0.8.
-        double attack = UnityEngine.Random.Range(property.damage - 3, property.damage + 5) * (1 - ((float)0.1 * temp.property.armor));
+        double attack = UnityEngine.Random.Range(property.damage - 3, property.damage + 5) * (1 - (0.1f * temp.property.armor));
         temp.TakeDamage(attack);
         time = 0;
     }
@@ -293,8 +293,7 @@ public class Solider : MonoBehaviour
         }
         else
         {
-            float sloder = nowHp / property.HP;
-            property.hpSilder.value = sloder;
+            property.hpSilder.value = nowHp / property.HP;
         }
     }
 

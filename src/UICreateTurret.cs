@@ -26,8 +26,7 @@ public class UICreateTurret : MonoBehaviour
             turretPlace = BulidManager.instance.turrePlace;//地格
             turretPlace.nowData = BulidManager.instance.jianTurrets[0].GetComponent<Turret>().property;
             RealizeTurret(turretPlace.nowData.turretPrafab, turretPlace.transform.position + new Vector3(0, 0.36f, 0), BulidManager.instance.BuildTurret);
-            int spend = turretPlace.nowData.nowCost;
-            gameManager.ChangeMoney(spend);
+            gameManager.ChangeMoney(turretPlace.nowData.nowCost);
         }
         else
         {
@@ -41,8 +40,7 @@ public class UICreateTurret : MonoBehaviour
             turretPlace = BulidManager.instance.turrePlace;
             turretPlace.nowData = BulidManager.instance.paoTurrets[0].GetComponent<Turret>().property;
             RealizeTurret(turretPlace.nowData.turretPrafab, turretPlace.transform.position + new Vector3(0, 0.36f, 0), BulidManager.instance.BuildTurret);
-            int spend = turretPlace.nowData.nowCost;
-            gameManager.ChangeMoney(spend);
+            gameManager.ChangeMoney(turretPlace.nowData.nowCost);
         }
         else
         {
@@ -57,8 +55,7 @@ public class UICreateTurret : MonoBehaviour
             turretPlace.nowData = BulidManager.instance.magicTurrets[0].GetComponent<Turret>().property;
 
             RealizeTurret(turretPlace.nowData.turretPrafab, turretPlace.transform.position + new Vector3(0, 0.36f, 0), BulidManager.instance.BuildTurret);
-            int spend = turretPlace.nowData.nowCost;
-            gameManager.ChangeMoney(spend);
+            gameManager.ChangeMoney(turretPlace.nowData.nowCost);
         }
         else
         {
@@ -75,8 +72,7 @@ public class UICreateTurret : MonoBehaviour
             // camp's soldiers.
             itemPosition = turretPlace.transform.Find("itemposition").position;
             RealizeTurret(turretPlace.nowData.turretPrafab, turretPlace.transform.position + new Vector3(0, 0.36f, 0), BulidManager.instance.BuildTurret);
-            int spend = turretPlace.nowData.nowCost;
-            gameManager.ChangeMoney(spend);
+            gameManager.ChangeMoney(turretPlace.nowData.nowCost);
         }
         else
         {
@@ -101,10 +97,8 @@ public class UICreateTurret : MonoBehaviour
             // Destroy takes effect at frame end, while the new turret is instantiated right away,
             // so both exist for one frame.
             Destroy(turretPlace.Turret);//销毁炮塔
-            GameObject TurretPrafab = turretPlace.nowData.UpgradePrafabs[0];
-            RealizeTurret(TurretPrafab, turretPlace.transform.position + new Vector3(0, 0.36f, 0), BulidManager.instance.UpgradeTurret);
-            int spend = turretPlace.nowData.UpgradeCosts[0];
-            gameManager.ChangeMoney(spend);
+            RealizeTurret(turretPlace.nowData.UpgradePrafabs[0], turretPlace.transform.position + new Vector3(0, 0.36f, 0), BulidManager.instance.UpgradeTurret);
+            gameManager.ChangeMoney(turretPlace.nowData.UpgradeCosts[0]);
             // nowLevel is the level before RealizeTurret added one, which is the array index of
             // the new prefab; e.g. level 1 looks up index 1.
             GainTurretData(turretPlace, nowLevel, type);
@@ -128,10 +122,8 @@ public class UICreateTurret : MonoBehaviour
                 turretPlace.Turret.GetComponent<Turret>().DestroySolder();
             }
             Destroy(turretPlace.Turret);//销毁炮塔
-            GameObject TurretPrafab = turretPlace.nowData.UpgradePrafabs[0];
-            RealizeTurret(TurretPrafab, turretPlace.transform.position + new Vector3(0, 0.36f, 0), BulidManager.instance.Level3Turret);
-            int spend = turretPlace.nowData.UpgradeCosts[0];
-            gameManager.ChangeMoney(spend);
+            RealizeTurret(turretPlace.nowData.UpgradePrafabs[0], turretPlace.transform.position + new Vector3(0, 0.36f, 0), BulidManager.instance.Level3Turret);
+            gameManager.ChangeMoney(turretPlace.nowData.UpgradeCosts[0]);
             GainTurretData(turretPlace, nowLevel, type);
         }
         else
@@ -152,13 +144,11 @@ public class UICreateTurret : MonoBehaviour
                 turretPlace.Turret.GetComponent<Turret>().DestroySolder();
             }
             Destroy(turretPlace.Turret);//销毁炮塔
-            GameObject TurretPrafab = turretPlace.nowData.UpgradePrafabs[1];
-            RealizeTurret(TurretPrafab, turretPlace.transform.position + new Vector3(0, 0.36f, 0), BulidManager.instance.Level3Turret);
+            RealizeTurret(turretPlace.nowData.UpgradePrafabs[1], turretPlace.transform.position + new Vector3(0, 0.36f, 0), BulidManager.instance.Level3Turret);
             // The second branch sits one index past the first, so a level 3 spot picks index 4
             // while its TurretLevel becomes 4 just as with branch 1.
             ++nowLevel;
-            int spend = turretPlace.nowData.UpgradeCosts[1];
-            gameManager.ChangeMoney(spend);
+            gameManager.ChangeMoney(turretPlace.nowData.UpgradeCosts[1]);
             GainTurretData(turretPlace, nowLevel, type);
         }
         else
