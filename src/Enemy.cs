@@ -180,7 +180,7 @@ public class Enemy : MonoBehaviour
         }
     }
     //不断更新 碰撞到的注意者中有null者 就删除
-    private void UpdateEnemy()
+    private void UpdateSoldier()
     {
         List<int> indexs = new List<int>();
         for (int i = 0; i < Soldiers.Count; i++)
@@ -210,9 +210,9 @@ public class Enemy : MonoBehaviour
             ResetP();
             return;
         }
-        GameObject vvv = Soldiers[a];
+        GameObject soldier = Soldiers[a];
         Soldiers[a] = Soldiers[0];
-        Soldiers[0] = vvv;
+        Soldiers[0] = soldier;
     }
 
     /// <summary>
@@ -221,7 +221,7 @@ public class Enemy : MonoBehaviour
     /// </summary>
     private void ResetP()
     {
-        UpdateEnemy();
+        UpdateSoldier();
         animator.SetBool("isAttack", false);
         time = property.rateTime;
         isMove = true;

@@ -59,9 +59,9 @@ public class EnemyCreate : MonoBehaviour
         }
     }
 
-    IEnumerator CreateEnemy(WaveAll go)
+    IEnumerator CreateEnemy(WaveAll waveAll)
     {
-        foreach (Wave wave in go.enemyPrafabs)
+        foreach (Wave wave in waveAll.enemyPrafabs)
         {
              for(int i = 0; i < wave.EnemyCount; i++)
             {

@@ -109,19 +109,19 @@ public class MapManager : MonoBehaviour
     private void LevelContentChange()
     {
         LevelMenu.Find("Map").GetChild(0).GetComponent<Image>().sprite = check.Map;//地图面板+图片的更改
-        GameObject go2 = LevelMenu.Find("Star").gameObject;//面板中得到的荣耀界面
+        GameObject stars = LevelMenu.Find("Star").gameObject;//面板中得到的荣耀界面
                                                            //英雄和肥钢模式
         if (check.isHeroGameMode)
         {
-            go2.transform.GetChild(3).GetComponent<Image>().color = Color.white;
+            stars.transform.GetChild(3).GetComponent<Image>().color = Color.white;
         }
         if(check.isStellGameMode)
         {
-            go2.transform.GetChild(4).GetComponent<Image>().color = Color.white;
+            stars.transform.GetChild(4).GetComponent<Image>().color = Color.white;
         }
         for (int i = 0; i < check.starnumber; i++)
         {
-            go2.transform.GetChild(i).GetComponent<Image>().color = Color.white;
+            stars.transform.GetChild(i).GetComponent<Image>().color = Color.white;
         }
         LevelMenu.Find("Title").GetChild(0).GetComponent<Text>().text = check.thisLevel.ToString() + "." + check.nameLevel;
         LevelMenu.Find("Content").GetChild(1).GetChild(1).GetComponent<Text>().text = check.descirpt;
@@ -130,10 +130,10 @@ public class MapManager : MonoBehaviour
     //星星的显示和不显示信息
     private void LevelCloseReset()
     { 
-        GameObject go2 = LevelMenu.Find("Star").gameObject;
+        GameObject stars = LevelMenu.Find("Star").gameObject;
         for (int i = 0; i < 5; i++)
         {
-            go2.transform.GetChild(i).GetComponent<Image>().color = Color.black;
+            stars.transform.GetChild(i).GetComponent<Image>().color = Color.black;
         }
     }
 

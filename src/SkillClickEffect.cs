@@ -107,10 +107,10 @@ public class SkillClickEffect : MonoBehaviour
         int i = 0;
         foreach(var skill in temp.Skills)
         {
-            Skill detail = skill.GetComponent<Skill>();
-            PlayerPrefs.SetInt(detail.detail.skillType.ToString() + i.ToString(), 0);
-            detail.nowWillChange = 0;
-            PlayerPrefs.SetInt(detail.detail.skillName,0);
+            Skill s_skill = skill.GetComponent<Skill>();
+            PlayerPrefs.SetInt(s_skill.detail.skillType.ToString() + i.ToString(), 0);
+            s_skill.nowWillChange = 0;
+            PlayerPrefs.SetInt(s_skill.detail.skillName,0);
             i++;
         }
     }

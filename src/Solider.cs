@@ -182,12 +182,12 @@ public class Solider : MonoBehaviour
     {
         if (enemyObjects.Count > 0)
         {
-            Enemy a = enemyObjects[0].GetComponent<Enemy>();
-            if (a.Soldiers.Count > 0)
+            Enemy enemy = enemyObjects[0].GetComponent<Enemy>();
+            if (enemy.Soldiers.Count > 0)
             {
-                if (a.Soldiers[0] == gameObject)
+                if (enemy.Soldiers[0] == gameObject)
                 {
-                    a.isMove = false;
+                    enemy.isMove = false;
                     isIntercept = true;
                 }
                 else if (enemyObjects.Count > 1)
@@ -207,8 +207,8 @@ public class Solider : MonoBehaviour
                             // act on enemyObjects[0].
                             enemyObjects[i] = enemyObjects[0];
                             enemyObjects[0] = go;
-                            a.sold = gameObject;
-                            a.Swap();
+                            enemy.sold = gameObject;
+                            enemy.Swap();
                             return;
                         }
                     }

@@ -186,19 +186,19 @@ public class Turret : MonoBehaviour
     }
     private void UpdateEnemy()//更新小怪
     {
-        List<int> obj = new List<int>();
+        List<int> indexList = new List<int>();
         for (int i = 0; i < enemyObjects.Count; i++)
         {
             if (enemyObjects[i] == null || enemyObjects[i].GetComponent<Enemy>().isDie)
             {
-                obj.Add(i);
+                indexList.Add(i);
             }
         }
-        for (int i = 0; i < obj.Count; i++)
+        for (int i = 0; i < indexList.Count; i++)
         {
             // Each earlier removal shifts the later indices down by one, hence minus i; e.g. nulls
             // at 1 and 3 remove index 1, then 2.
-            enemyObjects.RemoveAt(obj[i] - i);
+            enemyObjects.RemoveAt(indexList[i] - i);
         }
     }
     /// <summary>
@@ -229,10 +229,10 @@ public class Turret : MonoBehaviour
         {
             Animator animM = magicer.GetComponent<Animator>();
             Animator animT = magicTurret.GetComponent<Animator>();
-            Vector3 distance = enemyObjects[0].transform.position-attack.transform.position;//攻击方向
+            Vector3 direction = enemyObjects[0].transform.position-attack.transform.position;//攻击方向
             animT.SetTrigger("Attack");
             animM.SetTrigger("Attack");
-            animM.SetFloat("Y",distance.y);
+            animM.SetFloat("Y",direction.y);
             // StartCoroutine returns at once here, so the bullet is created in the same frame as
             // the animation trigger.
             StartCoroutine(DelayTime(1f));
